@@ -1,0 +1,42 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+
+namespace The_Headsman {
+	/// <summary>
+	/// This is a class to hold basket data.
+	/// </summary>
+	class basket {
+
+		/// <summary>
+		/// This is the value of the basket. (0 for bomb)
+		/// </summary>
+		public int Value;
+
+		/// <summary>
+		/// This is some counter for when the baskets get shaken.
+		/// </summary>
+		public int Shake;
+
+		/// <summary>
+		/// This is an extra horizontal value for the basket.
+		/// </summary>
+		public float X;
+
+		/// <summary>
+		/// This is the central position of the basket.
+		/// </summary>
+		public Vector2 Position;
+
+		/// <summary>
+		/// This is the image of the basket.
+		/// </summary>
+		public Texture2D Image;
+
+	}
+
+}
