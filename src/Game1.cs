@@ -532,8 +532,8 @@ namespace The_Headsman
             // layer to the back buffer as the background.
             if (State == state.Title || State == state.Highscores)
             {
-                GraphicsDevice.SetRenderTarget(0, bloodTarget);
-                spriteBatch.Begin();
+                GraphicsDevice.SetRenderTarget(bloodTarget);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
                 // The title artwork is stamped into the layer once; later drips are added on top
                 // and never cleared, so the blood builds up while the screen is shown.
@@ -559,14 +559,14 @@ namespace The_Headsman
                 }
                 
                 spriteBatch.End();
-                GraphicsDevice.SetRenderTarget(0, null);
+                GraphicsDevice.SetRenderTarget(null);
 
-                image_blood_layer = bloodTarget.GetTexture();
+                image_blood_layer = bloodTarget;
 
                 GraphicsDevice.Clear(Color.Black);
-                // SpriteBlendMode.None copies the layer as it is, replacing rather than blending
+                // The opaque blend state copies the layer as it is, replacing rather than blending
                 // over the cleared frame.
-                spriteBatch.Begin(SpriteBlendMode.None);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
                 spriteBatch.Draw(image_blood_layer, Vector2.Zero, null, Color.White, 0, Vector2.Zero, 1, SpriteEffects.None, 0);
                 spriteBatch.End();
             }
@@ -576,7 +576,7 @@ namespace The_Headsman
             if (State != state.Title && State != state.Highscores)
                 GraphicsDevice.Clear(Color.Black);
             
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             if (State == state.Load)
                 spriteBatch.DrawString(Font, "LOADING", new Vector2(640, 360), Text_Color, 0, new Vector2(Font.MeasureString("LOADING").X / 2, Font.MeasureString("0").Y / 2), 1, SpriteEffects.None, 0);
@@ -608,7 +608,7 @@ namespace The_Headsman
             FadeScreen();
             
             if (Fade > 0)
-                spriteBatch.Draw(image_box, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (byte)Fade));
+                spriteBatch.Draw(image_box, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, (int)Fade));
 
             spriteBatch.End();
             
@@ -691,7 +691,7 @@ namespace The_Headsman
 
             // The blood render target depends on GraphicsDevice, so it is created after device
             // setup rather than in a field initializer.
-            bloodTarget = new RenderTarget2D(GraphicsDevice, 1280, 720, 1, graphics.PreferredBackBufferFormat, RenderTargetUsage.PreserveContents);
+            bloodTarget = new RenderTarget2D(GraphicsDevice, 1280, 720, false, graphics.PreferredBackBufferFormat, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
 
             // Both tables get their own objects. Load_Set and Save_Set copy fields between them
             // instead of sharing references, so the tables never alias.
@@ -934,8 +934,8 @@ namespace The_Headsman
             // Both title pieces interpolate from alpha 0 (at Title_Counter = max) to 255 (at 0).
             // The logo also shrinks from scale 2 to 1, and the second piece turns from 180 to 360
             // degrees.
-            spriteBatch.Draw(image_title, new Vector2(640, 450), null, new Color(255, 255, 255, (byte)MathHelper.Lerp(255, 0, Title_Counter / Title_Counter_Max)), 0, new Vector2(image_title.Width / 2, image_title.Height / 2), MathHelper.Lerp(1, 2, Title_Counter / Title_Counter_Max), SpriteEffects.None, 0);
-            spriteBatch.Draw(image_theheadsman, new Vector2(640 + 55, 262 + 163), null, new Color(255, 255, 255, (byte)MathHelper.Lerp(255, 0, Title_Counter / Title_Counter_Max)), MathHelper.ToRadians(MathHelper.Lerp(360, 180, Title_Counter / Title_Counter_Max)), new Vector2(310, 300), 1, SpriteEffects.None, 0);
+            spriteBatch.Draw(image_title, new Vector2(640, 450), null, new Color(255, 255, 255, (int)MathHelper.Lerp(255, 0, Title_Counter / Title_Counter_Max)), 0, new Vector2(image_title.Width / 2, image_title.Height / 2), MathHelper.Lerp(1, 2, Title_Counter / Title_Counter_Max), SpriteEffects.None, 0);
+            spriteBatch.Draw(image_theheadsman, new Vector2(640 + 55, 262 + 163), null, new Color(255, 255, 255, (int)MathHelper.Lerp(255, 0, Title_Counter / Title_Counter_Max)), MathHelper.ToRadians(MathHelper.Lerp(360, 180, Title_Counter / Title_Counter_Max)), new Vector2(310, 300), 1, SpriteEffects.None, 0);
             
             if (Press_Start)
                 spriteBatch.DrawString(Font, "PRESS START", new Vector2(640, 600), Text_Color, 0, new Vector2(Font.MeasureString("PRESS START").X / 2, 0), 0.75f + (float)Math.Sin(Pulse) / 20, SpriteEffects.None, 0);
@@ -1302,10 +1302,10 @@ namespace The_Headsman
                                     // and the score is not recorded.
                                     try
                                     {
-                                        // The default text uses the zero-based pad index, so pad
-                                        // one suggests "Player 0".
+                                        // The default text names the pad as the messages do, so
+                                        // pad one suggests "Player 1".
                                         if (Gamer.SignedInGamers[(PlayerIndex)Primary_Pad] == null)
-                                            Keyboard_Result = Guide.BeginShowKeyboardInput((PlayerIndex)Primary_Pad, "NEW HIGHSCORE!", "Enter Name", "Player " + Primary_Pad.ToString(), null, null);
+                                            Keyboard_Result = Guide.BeginShowKeyboardInput((PlayerIndex)Primary_Pad, "NEW HIGHSCORE!", "Enter Name", "Player " + (Primary_Pad + 1).ToString(), null, null);
                                         else
                                             Keyboard_Result = Guide.BeginShowKeyboardInput((PlayerIndex)Primary_Pad, "NEW HIGHSCORE!", "Enter Name", Gamer.SignedInGamers[(PlayerIndex)Primary_Pad].Gamertag, null, null);
                                     }
@@ -1325,7 +1325,7 @@ namespace The_Headsman
                                         if (name == null)
                                         {
                                             if (Gamer.SignedInGamers[(PlayerIndex)Primary_Pad] == null)
-                                                name = "Player " + Primary_Pad.ToString();
+                                                name = "Player " + (Primary_Pad + 1).ToString();
                                             else
                                                 name = Gamer.SignedInGamers[(PlayerIndex)Primary_Pad].Gamertag;
                                         }
@@ -1338,7 +1338,7 @@ namespace The_Headsman
                                         Score[Score.Length - 1].Score = Final_Score;
                                         // Rank index is (int)(min(Final_Score, 800) / 800 * 27).
                                         // For example, 400 gives 13.5, truncated to 13.
-                                        Score[Score.Length - 1].Rank = Names[(int)MathHelper.Lerp(0, Names.Length - 1, MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score)];
+                                        Score[Score.Length - 1].Rank = Names[(int)MathHelper.Lerp(0, Names.Length - 1, (float)MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score)];
 
                                         List<score> l = new List<score>();
 
@@ -1448,7 +1448,7 @@ namespace The_Headsman
                         else
                         {
                             if (i == 4)
-                                spriteBatch.Draw(image_poorman, new Vector2(MathHelper.Lerp(Poor_Men_X[i], Poor_Men_X[i] - image_poorman.Width, Move_Counter / Move_Counter_Max), 225 + image_headsman_body.Height / 2) + new Vector2(0, (float)Math.Sin(Move_Counter / 4 + i * 20) * 2), null, new Color(255, 255, 255, (byte)MathHelper.Lerp(0, 255, Move_Counter / Move_Counter_Max)), 0, new Vector2(image_poorman.Width / 2, image_poorman.Height), 1, SpriteEffects.None, 0);
+                                spriteBatch.Draw(image_poorman, new Vector2(MathHelper.Lerp(Poor_Men_X[i], Poor_Men_X[i] - image_poorman.Width, Move_Counter / Move_Counter_Max), 225 + image_headsman_body.Height / 2) + new Vector2(0, (float)Math.Sin(Move_Counter / 4 + i * 20) * 2), null, new Color(255, 255, 255, (int)MathHelper.Lerp(0, 255, Move_Counter / Move_Counter_Max)), 0, new Vector2(image_poorman.Width / 2, image_poorman.Height), 1, SpriteEffects.None, 0);
                             else
                                 spriteBatch.Draw(image_poorman, new Vector2(MathHelper.Lerp(Poor_Men_X[i], Poor_Men_X[i] - image_poorman.Width, Move_Counter / Move_Counter_Max), 225 + image_headsman_body.Height / 2) + new Vector2(0, (float)Math.Sin(Move_Counter / 4 + i * 20) * 2), null, Color.White, 0, new Vector2(image_poorman.Width / 2, image_poorman.Height), 1, SpriteEffects.None, 0);
                         }
@@ -1456,7 +1456,7 @@ namespace The_Headsman
                         // The previous victim's neck stump fades out over the first half of the
                         // walk.
                         if (!First_Kill)
-                            spriteBatch.Draw(image_neck, new Vector2(640, 235), null, new Color(255, 255, 255, (byte)MathHelper.Lerp(255, 0, MathHelper.Clamp(Move_Counter, 0, Move_Counter_Max / 2) / (Move_Counter_Max / 2))), 0, new Vector2(image_neck.Width / 2, image_neck.Height), 1, SpriteEffects.None, 0);
+                            spriteBatch.Draw(image_neck, new Vector2(640, 235), null, new Color(255, 255, 255, (int)MathHelper.Lerp(255, 0, MathHelper.Clamp(Move_Counter, 0, Move_Counter_Max / 2) / (Move_Counter_Max / 2))), 0, new Vector2(image_neck.Width / 2, image_neck.Height), 1, SpriteEffects.None, 0);
                     }
                     else
                     {
@@ -1469,15 +1469,15 @@ namespace The_Headsman
                             spriteBatch.Draw(image_devil, new Vector2(MathHelper.Lerp(Poor_Men_X[i] + 7, Poor_Men_X[i] + 7 - image_poorman.Width * 2, Move_Counter / Move_Counter_Max), 205 + (float)Math.Sin(Move_Counter / 4 + i * 20) * 2), null, Color.White, Poor_Men_Arm[i], new Vector2(image_devil.Width / 2, image_devil.Height - 11), 1, SpriteEffects.None, 0);
                             
                             if (!First_Kill)
-                                spriteBatch.Draw(image_neck, new Vector2(640, 235), null, new Color(255, 255, 255, (byte)MathHelper.Lerp(255, 0, MathHelper.Clamp(Move_Counter, 0, Move_Counter_Max / 2) / (Move_Counter_Max / 2))), 0, new Vector2(image_neck.Width / 2, image_neck.Height), 1, SpriteEffects.None, 0);
+                                spriteBatch.Draw(image_neck, new Vector2(640, 235), null, new Color(255, 255, 255, (int)MathHelper.Lerp(255, 0, MathHelper.Clamp(Move_Counter, 0, Move_Counter_Max / 2) / (Move_Counter_Max / 2))), 0, new Vector2(image_neck.Width / 2, image_neck.Height), 1, SpriteEffects.None, 0);
                         }
                         else
                         {
                             if (i == 4)
                             {
-                                spriteBatch.Draw(image_body_no_arm, new Vector2(MathHelper.Lerp(Poor_Men_X[i], Poor_Men_X[i] - image_poorman.Width, Move_Counter / Move_Counter_Max), 225 + image_headsman_body.Height / 2) + new Vector2(0, (float)Math.Sin(Move_Counter / 4 + i * 20) * 2), null, new Color(255, 255, 255, (byte)MathHelper.Lerp(0, 255, Move_Counter / Move_Counter_Max)), 0, new Vector2(image_poorman.Width / 2, image_poorman.Height), 1, SpriteEffects.None, 0);
-                                spriteBatch.Draw(image_head_side, new Vector2(MathHelper.Lerp(Poor_Men_X[i] - 5 + image_head_side.Width / 2, Poor_Men_X[i] - 5 + image_head_side.Width / 2 - image_poorman.Width, Move_Counter / Move_Counter_Max), 205 + (float)Math.Sin(Move_Counter / 4 + i * 20) * 2), null, new Color(255, 255, 255, (byte)MathHelper.Lerp(0, 255, Move_Counter / Move_Counter_Max)), MathHelper.ToRadians(Head_Bang_Angle), new Vector2(image_head_side.Width, image_head_side.Height), 1, SpriteEffects.None, 0);
-                                spriteBatch.Draw(image_devil, new Vector2(MathHelper.Lerp(Poor_Men_X[i] + 7, Poor_Men_X[i] + 7 - image_poorman.Width, Move_Counter / Move_Counter_Max), 205 + (float)Math.Sin(Move_Counter / 4 + i * 20) * 2), null, new Color(255, 255, 255, (byte)MathHelper.Lerp(0, 255, Move_Counter / Move_Counter_Max)), Poor_Men_Arm[i], new Vector2(image_devil.Width / 2, image_devil.Height - 11), 1, SpriteEffects.None, 0);
+                                spriteBatch.Draw(image_body_no_arm, new Vector2(MathHelper.Lerp(Poor_Men_X[i], Poor_Men_X[i] - image_poorman.Width, Move_Counter / Move_Counter_Max), 225 + image_headsman_body.Height / 2) + new Vector2(0, (float)Math.Sin(Move_Counter / 4 + i * 20) * 2), null, new Color(255, 255, 255, (int)MathHelper.Lerp(0, 255, Move_Counter / Move_Counter_Max)), 0, new Vector2(image_poorman.Width / 2, image_poorman.Height), 1, SpriteEffects.None, 0);
+                                spriteBatch.Draw(image_head_side, new Vector2(MathHelper.Lerp(Poor_Men_X[i] - 5 + image_head_side.Width / 2, Poor_Men_X[i] - 5 + image_head_side.Width / 2 - image_poorman.Width, Move_Counter / Move_Counter_Max), 205 + (float)Math.Sin(Move_Counter / 4 + i * 20) * 2), null, new Color(255, 255, 255, (int)MathHelper.Lerp(0, 255, Move_Counter / Move_Counter_Max)), MathHelper.ToRadians(Head_Bang_Angle), new Vector2(image_head_side.Width, image_head_side.Height), 1, SpriteEffects.None, 0);
+                                spriteBatch.Draw(image_devil, new Vector2(MathHelper.Lerp(Poor_Men_X[i] + 7, Poor_Men_X[i] + 7 - image_poorman.Width, Move_Counter / Move_Counter_Max), 205 + (float)Math.Sin(Move_Counter / 4 + i * 20) * 2), null, new Color(255, 255, 255, (int)MathHelper.Lerp(0, 255, Move_Counter / Move_Counter_Max)), Poor_Men_Arm[i], new Vector2(image_devil.Width / 2, image_devil.Height - 11), 1, SpriteEffects.None, 0);
                             }
                             else
                             {
@@ -1572,8 +1572,8 @@ namespace The_Headsman
             spriteBatch.Draw(image_headsman_body, new Vector2(640 - 115, 225), null, Color.White, 0, new Vector2(image_headsman_body.Width / 2, image_headsman_body.Height / 2), 1, SpriteEffects.None, 0);
             // The headsman's normal face crossfades to the death face over Death_Counter's 120
             // frames, which is set by an 8-point basket.
-            spriteBatch.Draw(image_headsman_head, new Vector2(640 - 120, 200), null, Color.Lerp(Color.White, Color.TransparentBlack, Death_Counter / 120), MathHelper.ToRadians(Head_Angle), new Vector2(image_headsman_head.Width / 2, image_headsman_head.Height), 1, SpriteEffects.None, 0);
-            spriteBatch.Draw(image_death, new Vector2(640 - 120, 200), null, Color.Lerp(Color.TransparentBlack, Color.White, Death_Counter / 120), MathHelper.ToRadians(Head_Angle), new Vector2(image_death.Width / 2, image_death.Height), 1, SpriteEffects.None, 0);
+            spriteBatch.Draw(image_headsman_head, new Vector2(640 - 120, 200), null, Color.Lerp(Color.White, Color.Transparent, Death_Counter / 120), MathHelper.ToRadians(Head_Angle), new Vector2(image_headsman_head.Width / 2, image_headsman_head.Height), 1, SpriteEffects.None, 0);
+            spriteBatch.Draw(image_death, new Vector2(640 - 120, 200), null, Color.Lerp(Color.Transparent, Color.White, Death_Counter / 120), MathHelper.ToRadians(Head_Angle), new Vector2(image_death.Width / 2, image_death.Height), 1, SpriteEffects.None, 0);
             
             if (Headsman_Pull_Axe > 30)
                 spriteBatch.Draw(image_headsman_arm, new Vector2(640 - 125, 195) + new Vector2(MyMath.GetRandomInteger(-2, 2), MyMath.GetRandomInteger(-2, 2)), null, Color.White, MathHelper.ToRadians(Arm_Angle), new Vector2((image_headsman_arm.Width / 2) - 5, image_headsman_arm.Height - 12), 1, SpriteEffects.None, 0);
@@ -1587,8 +1587,8 @@ namespace The_Headsman
                 spriteBatch.Draw(image_name, new Vector2(640, 225 + image_headsman_body.Height / 2), null, Color.White, 0, new Vector2(image_name.Width / 2, 0), 1, SpriteEffects.None, 0);
                 // Rank text and arrow use the same 0..Max_Score scaling as the saved Rank, so the
                 // arrow sits at the matching fraction of the name bar's width.
-                spriteBatch.DrawString(Font_Large, Names[(int)MathHelper.Lerp(0, Names.Length - 1, MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score)], new Vector2(640, 225 + image_headsman_body.Height / 2 + image_lyrics.Height / 2 + 2), Color.White, 0, new Vector2(Font_Large.MeasureString(Names[(int)MathHelper.Lerp(0, Names.Length - 1, MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score)]).X / 2, Font_Large.MeasureString("0").Y / 2), 0.6f, SpriteEffects.None, 0);
-                spriteBatch.Draw(image_arrow, new Vector2(MathHelper.Lerp(640 - (image_name.Width / 2), 640 + (image_name.Width / 2), MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score), 225 + image_headsman_body.Height / 2 + image_name.Height), null, Color.White, 0, new Vector2(image_arrow.Width / 2, 0), 1, SpriteEffects.None, 0);
+                spriteBatch.DrawString(Font_Large, Names[(int)MathHelper.Lerp(0, Names.Length - 1, (float)MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score)], new Vector2(640, 225 + image_headsman_body.Height / 2 + image_lyrics.Height / 2 + 2), Color.White, 0, new Vector2(Font_Large.MeasureString(Names[(int)MathHelper.Lerp(0, Names.Length - 1, (float)MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score)]).X / 2, Font_Large.MeasureString("0").Y / 2), 0.6f, SpriteEffects.None, 0);
+                spriteBatch.Draw(image_arrow, new Vector2(MathHelper.Lerp(640 - (image_name.Width / 2), 640 + (image_name.Width / 2), (float)MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score), 225 + image_headsman_body.Height / 2 + image_name.Height), null, Color.White, 0, new Vector2(image_arrow.Width / 2, 0), 1, SpriteEffects.None, 0);
             }
             else
             {
@@ -1608,7 +1608,7 @@ namespace The_Headsman
                             if (player.PlayPosition.TotalMilliseconds < 9000)
                                 spriteBatch.Draw(image_help, new Vector2(640, 225 + image_headsman_body.Height / 2 + image_lyrics.Height / 2), null, Color.White, 0, new Vector2(image_help.Width / 2, image_help.Height / 2), 1, SpriteEffects.None, 0);
                             else
-                                spriteBatch.Draw(image_help, new Vector2(640, 225 + image_headsman_body.Height / 2 + image_lyrics.Height / 2), null, new Color(255, 255, 255, (byte)MathHelper.Lerp(255, 0, ((float)player.PlayPosition.TotalMilliseconds - 9000) / 1000)), 0, new Vector2(image_help.Width / 2, image_help.Height / 2), 1, SpriteEffects.None, 0);
+                                spriteBatch.Draw(image_help, new Vector2(640, 225 + image_headsman_body.Height / 2 + image_lyrics.Height / 2), null, new Color(255, 255, 255, (int)MathHelper.Lerp(255, 0, ((float)player.PlayPosition.TotalMilliseconds - 9000) / 1000)), 0, new Vector2(image_help.Width / 2, image_help.Height / 2), 1, SpriteEffects.None, 0);
                         }
 
                         if (Lyric >= 0)
@@ -1616,7 +1616,7 @@ namespace The_Headsman
                             if (Lyric_Fade > 60)
                                 spriteBatch.DrawString(Font_Large, Lyrics[Lyric], new Vector2(640, 225 + image_headsman_body.Height / 2 + image_lyrics.Height / 2 + 2), Color.White, 0, new Vector2(Font_Large.MeasureString(Lyrics[Lyric]).X / 2, Font_Large.MeasureString("0").Y / 2), 0.6f, SpriteEffects.None, 0);
                             else
-                                spriteBatch.DrawString(Font_Large, Lyrics[Lyric], new Vector2(640, 225 + image_headsman_body.Height / 2 + image_lyrics.Height / 2 + 2), new Color(255, 255, 255, (byte)MathHelper.Lerp(0, 255, (float)Lyric_Fade / 60)), 0, new Vector2(Font_Large.MeasureString(Lyrics[Lyric]).X / 2, Font_Large.MeasureString("0").Y / 2), 0.6f, SpriteEffects.None, 0);
+                                spriteBatch.DrawString(Font_Large, Lyrics[Lyric], new Vector2(640, 225 + image_headsman_body.Height / 2 + image_lyrics.Height / 2 + 2), new Color(255, 255, 255, (int)MathHelper.Lerp(0, 255, (float)Lyric_Fade / 60)), 0, new Vector2(Font_Large.MeasureString(Lyrics[Lyric]).X / 2, Font_Large.MeasureString("0").Y / 2), 0.6f, SpriteEffects.None, 0);
                         }
                     }
                 }
@@ -1648,7 +1648,7 @@ namespace The_Headsman
             Blood_Draw();
 
             if (Spray_Counter > 0)
-                spriteBatch.Draw(image_spray, new Vector2(640, 225), null, new Color(255, 255, 255, (byte)MathHelper.Lerp(0, 255, Spray_Counter / Spray_Counter_Max)), 0, new Vector2(image_spray.Width / 2, image_spray.Height - 20), MathHelper.Lerp(1.5f, 0.5f, Spray_Counter / Spray_Counter_Max), SpriteEffects.None, 0);
+                spriteBatch.Draw(image_spray, new Vector2(640, 225), null, new Color(255, 255, 255, (int)MathHelper.Lerp(0, 255, Spray_Counter / Spray_Counter_Max)), 0, new Vector2(image_spray.Width / 2, image_spray.Height - 20), MathHelper.Lerp(1.5f, 0.5f, Spray_Counter / Spray_Counter_Max), SpriteEffects.None, 0);
 
             if (Head_Falling)
             {
@@ -1689,7 +1689,7 @@ namespace The_Headsman
             // The skull hides during white frames. The float cast is applied after the division,
             // but the division is still floating point because Skull_Counter is a float.
             if (Skull_Counter > 0 && !Flash)
-                spriteBatch.Draw(image_skull, new Vector2(640, 360), null, new Color(255, 255, 255, (byte)MathHelper.Lerp(0, 255, (float)(Skull_Counter / 30))), 0, new Vector2(image_skull.Width / 2, image_skull.Height / 2), MathHelper.Lerp(1.05f, 1, (float)Skull_Counter / 30), SpriteEffects.None, 0);
+                spriteBatch.Draw(image_skull, new Vector2(640, 360), null, new Color(255, 255, 255, (int)MathHelper.Lerp(0, 255, (float)(Skull_Counter / 30))), 0, new Vector2(image_skull.Width / 2, image_skull.Height / 2), MathHelper.Lerp(1.05f, 1, (float)Skull_Counter / 30), SpriteEffects.None, 0);
 
             if (!Game_Over)
             {
@@ -1875,6 +1875,20 @@ namespace The_Headsman
             {
                 spriteBatch.Draw(image_control_back, new Vector2(128, 72 + (image_control_back.Height / 2)), null, Color.White, 0, new Vector2(0, image_control_back.Height / 2), 1, SpriteEffects.None, 0);
                 spriteBatch.DrawString(Font, "BACK", new Vector2(128 + image_control_back.Width + 5, 72 + (image_control_back.Height / 2) + 2), Color.White, 0, new Vector2(0, Font.MeasureString("0").Y / 2), 0.75f, SpriteEffects.None, 0);   
+            }
+        }
+
+        /// <summary>
+        /// Fills the score text of each row, and the scale its name is drawn at: that of the score
+        /// column, made smaller where needed so the right-aligned name ends within the 412 px
+        /// between the title-safe edge at x 128 and x 540.
+        /// </summary>
+        private void Highscores_Init()
+        {
+            for (int i = 0; i < Score.Length; i++)
+            {
+                Highscores_Display[i] = Score[i].Score.ToString();
+                Highscores_Scale[i] = Math.Min(0.75f, 412 / Font_Large.MeasureString(Score[i].Name).X);
             }
         }
 
