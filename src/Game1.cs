@@ -2292,7 +2292,8 @@ namespace The_Headsman
                 }
 
                 // The selector result is read once and the frame then completes the load. If no
-                // device was chosen, DataLoaded is still set and the game runs without storage.
+                // device was chosen, DataLoaded is still set and the game runs without storage,
+                // with the placeholder rows.
                 if (StorageDeviceSelected && iasyncresult.IsCompleted)
                 {
                     storagedevice = Guide.EndShowStorageDeviceSelector(iasyncresult);
@@ -2330,9 +2331,17 @@ namespace The_Headsman
                                     filestream = File.Open(filepath, FileMode.Open);
                                     XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
                                     // The deserialized object replaces savegamedata, and Load_Set
-                                    // copies it into the live table.
-                                    savegamedata = (SaveGameData)serializer.Deserialize(filestream);
-                                    Load_Set();
+                                    // copies it into the live table. A save that cannot be read
+                                    // leaves the placeholder rows, and the file is closed below.
+                                    try
+                                    {
+                                        savegamedata = (SaveGameData)serializer.Deserialize(filestream);
+                                        Load_Set();
+                                    }
+                                    catch (InvalidOperationException)
+                                    {
+                                        CreateData();
+                                    }
                                 }
 
                                 filestream.Close();
@@ -2340,6 +2349,8 @@ namespace The_Headsman
                             }
                         }
                     }
+                    else
+                        CreateData();
 
                     if (StorageDeviceSelected)
                         DataLoaded = true;
@@ -2449,18 +2460,10 @@ namespace The_Headsman
                             Primary_Player_Name = Gamer.SignedInGamers[(PlayerIndex)Primary_Pad].Gamertag;
                         }
                         
+                        // A load whose selector gave no device stays done: the game runs
+                        // without storage until the next Start opens the selector again.
                         if (!DataLoaded)
                             LoadData(savegamedata);
-                        else
-                        {
-                            // Data loaded without a device means no device was picked; clearing
-                            // the flags reopens the selector on a later frame.
-                            if (storagedevice == null)
-                            {
-                                DataLoaded = false;
-                                StorageDeviceSelected = false;
-                            }
-                        }
                     }
 
                     // Pulling the storage device out forces the selector to appear again before

@@ -132,11 +132,16 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// Completes with the machine's one storage device.
+        /// Set by a test to have the selector close with no device, as when the player cancels it.
+        /// </summary>
+        internal static bool StorageDeviceCancelled;
+
+        /// <summary>
+        /// Completes with the machine's one storage device, or with none where a test cancels it.
         /// </summary>
         public static IAsyncResult BeginShowStorageDeviceSelector(PlayerIndex player, AsyncCallback callback, object state)
         {
-            return Task.FromResult(new StorageDevice());
+            return Task.FromResult(StorageDeviceCancelled ? null : new StorageDevice());
         }
 
         public static StorageDevice EndShowStorageDeviceSelector(IAsyncResult result)

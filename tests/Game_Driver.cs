@@ -167,6 +167,7 @@ namespace The_Headsman.Tests
             typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
             Array.Clear(GamePad.Handed);
             Guide.IsTrialMode = true;
+            Guide.StorageDeviceCancelled = false;
             if (Directory.Exists(Data_Folder))
                 Directory.Delete(Data_Folder, true);
         }

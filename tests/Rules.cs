@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -116,6 +117,30 @@ namespace The_Headsman.Tests
 
                 Assert.Equal(table.Select(row => (row.Name, row.Score, row.Rank)), game.Score.Select(row => (row.Name, row.Score, row.Rank)));
                 Assert.Equal(0, game.Get<int>("SaveGameRequested"));
+            }
+        }
+
+        [Fact]
+        public void An_unreadable_save_or_no_storage_device_leaves_placeholder_rows_and_the_menu_working()
+        {
+            using (var game = new Game_Driver())
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(game.Save_File));
+                File.WriteAllText(game.Save_File, "<SaveGameData><Score><score><Name>AB");
+                game.To_Menu();
+                Assert.All(game.Score, row => Assert.Equal(("........", 0), (row.Name, row.Score)));
+            }
+
+            using (var game = new Game_Driver())
+            {
+                Guide.StorageDeviceCancelled = true;
+                game.To_Menu();
+                game.Step();
+                Assert.True(game.Get<bool>("DataLoaded"));
+                game.Press(Buttons.Y);
+                game.Settle(state.Highscores);
+                Assert.All(game.Score, row => Assert.Equal(("........", 0), (row.Name, row.Score)));
+                Assert.False(File.Exists(game.Save_File));
             }
         }
 
