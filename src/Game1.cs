@@ -138,9 +138,9 @@ namespace The_Headsman
 
         /// <summary>
         /// Rank titles, worst first. A score maps to one entry by scaling 0..Max_Score onto
-        /// 0..Names.Length-1, so the order of this list is the ranking.
+        /// 0..Rank_Names.Length-1, so the order of this list is the ranking.
         /// </summary>
-        string[] Names = new []
+        string[] Rank_Names = new []
         {
             "BLIND IN ONE EYE BRIAN", "TOO MANY SWINGS STEWART", "HORRIBLE HESITATION HENRY", "TONY THE TERRIBLE... AIM", "LOOSE GRIP LEONARD", "TREMENDOUS TREMORS TIMOTHY", "RARELY MISS RANDY", "RICHARD THE RECKLESS", "LARRY THE LOPPER", "ANDY THE ACCURATE",
             "ONE CUT ONE KILL BILL", "TOMBSTONE THOMAS", "SAY YOUR PRAYERS SAMUEL", "MIGHTY THUD MIKE", "LAST BREATH SETH", "DEATH'S HEAD DANIEL", "ROBERT THE REAPER", "GORDON THE GRAVE FILLER", "FRANCIS THE FEARED", "BRUCE THE BUTCHER",
@@ -309,7 +309,7 @@ namespace The_Headsman
         /// Async handle of the storage device selector; SaveData reads the device only after it has
         /// completed.
         /// </summary>
-        IAsyncResult iasyncresult;
+        IAsyncResult Storage_Result;
         IAsyncResult Keyboard_Result;
 
         FileStream filestream;
@@ -884,12 +884,12 @@ namespace The_Headsman
                                 }
                                 else
                                 {
-                                    PlayerIndex player = (PlayerIndex)Primary_Pad;
+                                    PlayerIndex pad = (PlayerIndex)Primary_Pad;
                                     string title = "MESSAGE FOR PLAYER " + (Primary_Pad + 1).ToString();
                                     string text = "A signed in gamer profile is required to unlock the full game.  A LIVE profile is also required.  There are no profiles currently signed in, or the profile is not signed in to LIVE.";
                                     List<string> buttons = new List<string>();
                                     buttons.Add("Ok");
-                                    Error_Call(player, title, text, buttons, MessageBoxIcon.Alert);
+                                    Error_Call(pad, title, text, buttons, MessageBoxIcon.Alert);
                                 }
                             }
 
@@ -1338,7 +1338,7 @@ namespace The_Headsman
                                         Score[Score.Length - 1].Score = Final_Score;
                                         // Rank index is (int)(min(Final_Score, 800) / 800 * 27).
                                         // For example, 400 gives 13.5, truncated to 13.
-                                        Score[Score.Length - 1].Rank = Names[(int)MathHelper.Lerp(0, Names.Length - 1, (float)MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score)];
+                                        Score[Score.Length - 1].Rank = Rank_Names[(int)MathHelper.Lerp(0, Rank_Names.Length - 1, (float)MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score)];
 
                                         List<score> l = new List<score>();
 
@@ -1587,7 +1587,7 @@ namespace The_Headsman
                 spriteBatch.Draw(image_name, new Vector2(640, 225 + image_headsman_body.Height / 2), null, Color.White, 0, new Vector2(image_name.Width / 2, 0), 1, SpriteEffects.None, 0);
                 // Rank text and arrow use the same 0..Max_Score scaling as the saved Rank, so the
                 // arrow sits at the matching fraction of the name bar's width.
-                spriteBatch.DrawString(Font_Large, Names[(int)MathHelper.Lerp(0, Names.Length - 1, (float)MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score)], new Vector2(640, 225 + image_headsman_body.Height / 2 + image_lyrics.Height / 2 + 2), Color.White, 0, new Vector2(Font_Large.MeasureString(Names[(int)MathHelper.Lerp(0, Names.Length - 1, (float)MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score)]).X / 2, Font_Large.MeasureString("0").Y / 2), 0.6f, SpriteEffects.None, 0);
+                spriteBatch.DrawString(Font_Large, Rank_Names[(int)MathHelper.Lerp(0, Rank_Names.Length - 1, (float)MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score)], new Vector2(640, 225 + image_headsman_body.Height / 2 + image_lyrics.Height / 2 + 2), Color.White, 0, new Vector2(Font_Large.MeasureString(Rank_Names[(int)MathHelper.Lerp(0, Rank_Names.Length - 1, (float)MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score)]).X / 2, Font_Large.MeasureString("0").Y / 2), 0.6f, SpriteEffects.None, 0);
                 spriteBatch.Draw(image_arrow, new Vector2(MathHelper.Lerp(640 - (image_name.Width / 2), 640 + (image_name.Width / 2), (float)MathHelper.Clamp(Final_Score, 0, Max_Score) / Max_Score), 225 + image_headsman_body.Height / 2 + image_name.Height), null, Color.White, 0, new Vector2(image_arrow.Width / 2, 0), 1, SpriteEffects.None, 0);
             }
             else
@@ -1953,16 +1953,16 @@ namespace The_Headsman
                 // right and move left.
                 if (Basket[Basket.Count - 1].Value / 2.0f == Basket[Basket.Count - 1].Value / 2)
                 {
-                    Basket[Basket.Count - 1].X = 1;
+                    Basket[Basket.Count - 1].Speed = 1;
                     Basket[Basket.Count - 1].Position.X = -(Basket[Basket.Count - 1].Image.Width / 2);
                 }
                 else
                 {
-                    Basket[Basket.Count - 1].X = -1;
+                    Basket[Basket.Count - 1].Speed = -1;
                     Basket[Basket.Count - 1].Position.X = 1280 + (Basket[Basket.Count - 1].Image.Width / 2);
                 }
 
-                Basket[Basket.Count - 1].X *= Basket[Basket.Count - 1].Value;
+                Basket[Basket.Count - 1].Speed *= Basket[Basket.Count - 1].Value;
                 Basket[Basket.Count - 1].Position.Y = 300 + (Basket[Basket.Count - 1].Value * Basket[Basket.Count - 1].Image.Height);
 
                 // Tiers map to points 2^tier, which matches the n2..n32 images.
@@ -1983,7 +1983,7 @@ namespace The_Headsman
         {
             for (int i = 0; i < Basket.Count; i++)
             {
-                Basket[i].Position.X += Basket[i].X;
+                Basket[i].Position.X += Basket[i].Speed;
 
                 if (Basket[i].Shake > 0)
                     Basket[i].Shake--;
@@ -2279,7 +2279,7 @@ namespace The_Headsman
                     {
                         // If the selector cannot open, the flow goes back to "PRESS START" so it
                         // can be retried.
-                        iasyncresult = Microsoft.Xna.Framework.GamerServices.Guide.BeginShowStorageDeviceSelector((PlayerIndex)Primary_Pad, null, null);
+                        Storage_Result = Microsoft.Xna.Framework.GamerServices.Guide.BeginShowStorageDeviceSelector((PlayerIndex)Primary_Pad, null, null);
                         StorageDeviceSelected = true;
                     }
                     catch
@@ -2294,9 +2294,9 @@ namespace The_Headsman
                 // The selector result is read once and the frame then completes the load. If no
                 // device was chosen, DataLoaded is still set and the game runs without storage,
                 // with the placeholder rows.
-                if (StorageDeviceSelected && iasyncresult.IsCompleted)
+                if (StorageDeviceSelected && Storage_Result.IsCompleted)
                 {
-                    storagedevice = Guide.EndShowStorageDeviceSelector(iasyncresult);
+                    storagedevice = Guide.EndShowStorageDeviceSelector(Storage_Result);
 
                     if (storagedevice != null)
                     {
@@ -2366,7 +2366,7 @@ namespace The_Headsman
         {
             if (Gamer.SignedInGamers[(PlayerIndex)Primary_Pad] != null)
             {
-                if (iasyncresult.IsCompleted)
+                if (Storage_Result.IsCompleted)
                 {
                     if (storagedevice != null)
                     {

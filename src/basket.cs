@@ -23,9 +23,9 @@ namespace The_Headsman {
 		public int Shake;
 
 		/// <summary>
-		/// This is an extra horizontal value for the basket.
+		/// This is the horizontal speed of the basket, in pixels per frame.
 		/// </summary>
-		public float X;
+		public float Speed;
 
 		/// <summary>
 		/// This is the central position of the basket.
