@@ -1686,10 +1686,9 @@ namespace The_Headsman
             if (Crowd_Show || (!Crowd_Show && Crowd_Y > 0))
                 spriteBatch.Draw(image_crowd, new Vector2(0, 720 - Crowd_Y), Color.Black);
 
-            // The skull hides during white frames. The float cast is applied after the division,
-            // but the division is still floating point because Skull_Counter is a float.
+            // The skull hides during white frames.
             if (Skull_Counter > 0 && !Flash)
-                spriteBatch.Draw(image_skull, new Vector2(640, 360), null, new Color(255, 255, 255, (int)MathHelper.Lerp(0, 255, (float)(Skull_Counter / 30))), 0, new Vector2(image_skull.Width / 2, image_skull.Height / 2), MathHelper.Lerp(1.05f, 1, (float)Skull_Counter / 30), SpriteEffects.None, 0);
+                spriteBatch.Draw(image_skull, new Vector2(640, 360), null, new Color(255, 255, 255, (int)MathHelper.Lerp(0, 255, Skull_Counter / 30)), 0, new Vector2(image_skull.Width / 2, image_skull.Height / 2), MathHelper.Lerp(1.05f, 1, Skull_Counter / 30), SpriteEffects.None, 0);
 
             if (!Game_Over)
             {
@@ -2279,7 +2278,7 @@ namespace The_Headsman
                     {
                         // If the selector cannot open, the flow goes back to "PRESS START" so it
                         // can be retried.
-                        Storage_Result = Microsoft.Xna.Framework.GamerServices.Guide.BeginShowStorageDeviceSelector((PlayerIndex)Primary_Pad, null, null);
+                        Storage_Result = Guide.BeginShowStorageDeviceSelector((PlayerIndex)Primary_Pad, null, null);
                         StorageDeviceSelected = true;
                     }
                     catch
