@@ -13,7 +13,7 @@ namespace The_Headsman {
 	class basket {
 
 		/// <summary>
-		/// This is the value of the basket. (0 for bomb)
+		/// This is the value of the basket: its tier while it is made, then its points.
 		/// </summary>
 		public int Value;
 

@@ -13,7 +13,7 @@ namespace The_Headsman {
 	class drip {
 
 		/// <summary>
-		/// Should this drip be drawn?
+		/// Has this drip stopped, so that the next draw stamps its blob and respawns it?
 		/// </summary>
 		public bool Draw;
 		

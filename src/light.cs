@@ -13,22 +13,22 @@ namespace The_Headsman {
 	class light {
 
 		/// <summary>
-		/// This is the direction that the fog light is going.
+		/// This is the direction of the fog light's sway, 1 or -1.
 		/// </summary>
 		public int Dir;
 		
 		/// <summary>
-		/// This is the main internal counter for how long before they swap.
+		/// These are the frames left before the fog light is removed.
 		/// </summary>
 		public float Counter;
 		
 		/// <summary>
-		/// This is the maximum movement before it stops and goes back.
+		/// This is the phase of the fog light's sway.
 		/// </summary>
 		public float Move;
 		
 		/// <summary>
-		/// This is the internal counter for how far the lights have moved.
+		/// This is the amount the sway's phase grows each frame.
 		/// </summary>
 		public float Move_Amount;
 
@@ -48,7 +48,7 @@ namespace The_Headsman {
 		public Color Colour;
 
 		/// <summary>
-		/// This is a constant counter value of when the fog lights should switch.
+		/// This is the number of frames a fog light lasts.
 		/// </summary>
 		public float Counter_Max = 120f;
 
